@@ -1,0 +1,35 @@
+using UnityEngine;
+
+/// <summary>
+/// Base for objects with a collider and Rigidbody2D that need a ground check below them.
+/// </summary>
+public class InteractionObject : Object
+{
+    [SerializeField] protected Collider2D col;
+    [SerializeField] private float rayDistance;
+
+    protected Rigidbody2D rigid;
+
+    public Collider2D Col { get => col; set => col = value; }
+
+    public override void ObjectAwake()
+    {
+        base.ObjectAwake();
+        rigid = GetComponent<Rigidbody2D>();
+    }
+
+    /// <summary>
+    /// Casts rayDistance down from the collider centre against the Ground layer only; collider is
+    /// null when nothing is hit.
+    /// </summary>
+    protected RaycastHit2D CheckPlatform()
+    {
+        Vector3 boundSize = col.bounds.size;
+        Vector2 size = Vector2.down;
+        boundSize.y /= 5.0f;
+        int layer = LayerMaskFor(LAYER_GROUND);
+        RaycastHit2D hit2D = Physics2D.Raycast(col.bounds.center, size, rayDistance, layer);
+
+        return hit2D;
+    }
+}
