@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class AnimationSound : MonoBehaviour
 {
-    public void PlaySound(Object soundData)
+    public void PlaySound(UnityEngine.Object soundData)
     {
         // Animation events pass a plain Object, so anything that is not AnimationSoundData is
         // ignored.

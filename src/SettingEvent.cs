@@ -6,6 +6,6 @@ public class SettingEvent
     /// <summary>
     /// Sends two flags, active and know, to every SettingActive listener.
     /// </summary>
-    public static void SendSettingActive(bool active, bool know) => SettingActive?.Invoke(active, know);
+    public static void SendSettingActive(bool active, bool know = false) => SettingActive?.Invoke(active, know);
     public static void SendBrightnessChanged(float value) => BrightnessChanged?.Invoke(value);
 }

@@ -17,6 +17,6 @@ public class SoundEvent
     /// <summary>
     /// speakerMove is passed through unchanged together with the world position of the sound.
     /// </summary>
-    public static void SendPlaySFXSound(EGameSoundType soundType , Vector3 objPosition , bool speakerMove) => PlaySFXSound?.Invoke(soundType , objPosition , speakerMove);
+    public static void SendPlaySFXSound(EGameSoundType soundType , Vector3 objPosition , bool speakerMove = false) => PlaySFXSound?.Invoke(soundType , objPosition , speakerMove);
     public static void SendChangeSFXVolume(float volume) => ChangeSFXVolume?.Invoke(volume);
 }

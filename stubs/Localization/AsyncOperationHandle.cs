@@ -1,0 +1,9 @@
+// Stand-in for the Addressables AsyncOperationHandle that the localization start-up returns; it
+// is done at once.
+namespace UnityEngine.ResourceManagement.AsyncOperations
+{
+    public class AsyncOperationHandle
+    {
+        public bool IsDone => true;
+    }
+}

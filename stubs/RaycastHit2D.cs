@@ -1,0 +1,12 @@
+// Stand-in for the engine's RaycastHit2D: a miss has a null collider.
+namespace UnityEngine
+{
+    public struct RaycastHit2D
+    {
+        public Collider2D collider { get; internal set; }
+        public float distance { get; internal set; }
+        public Vector2 point { get; internal set; }
+
+        public Transform transform => collider != null ? collider.transform : null;
+    }
+}
