@@ -21,7 +21,7 @@ public static class MainScene
             sounds[i] = new Sound
             {
                 soundType = type,
-                clip = AudioClip.Create(type.ToString(), (isMusic ? 60 : 1) * Frequency, 1, Frequency, false),
+                clip = AudioClip.Create(type.ToString(), (int)((isMusic ? 60 : 0.5f) * Frequency), 1, Frequency, false),
                 volume = 1f,
                 pitch = 1f,
                 isOneShot = type == EGameSoundType.PenguinLanding || type == EGameSoundType.PenguinJumpDown || type == EGameSoundType.SealCrying
@@ -31,7 +31,7 @@ public static class MainScene
         soundData.sounds = sounds;
         AudioSource music = Child(sound, "BGMSpeaker").AddComponent<AudioSource>();
         music.loop = true;
-        var speakers = new AudioSource[4];
+        var speakers = new AudioSource[6];
         for (int i = 0; i < speakers.Length; i++)
             speakers[i] = Child(sound, $"SFXSpeaker{i}").AddComponent<AudioSource>();
         Add<SoundManager>(sound, ("soundData", soundData), ("audioMixer", new AudioMixer { name = "AudioMixer" }),
