@@ -36,11 +36,13 @@ public class PlayManager : MonoBehaviour
     private void OnEnable()
     {
         GameEvent.OnLost += TrackingLost;
+        GameEvent.BackgroundActive += BackgroundActive;
     }
 
     private void OnDisable()
     {
         GameEvent.OnLost -= TrackingLost;
+        GameEvent.BackgroundActive -= BackgroundActive;
     }
 
     private void Start()
