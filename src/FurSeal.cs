@@ -384,6 +384,7 @@ public class FurSeal : Enemy
         // single countdown.
         if (trackingTask == null)
         {
+            GameEvent.SendOnLost();
             StopTracking().Forget();
         }
     }

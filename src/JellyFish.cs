@@ -35,6 +35,14 @@ public class JellyFish : Enemy
     {
     }
 
+    /// <summary>
+    /// Start 시점에 수행할 작업입니다.
+    /// </summary>
+    public override void EnemyStart()
+    {
+        ApplyMovement().Forget();
+    }
+
     // 코루틴 토큰
     private CancellationTokenSource attackTask; // 공격 중복실행 방지 토큰
     private CancellationTokenSource moveTask;   // 이동 중복실행 방지 토큰

@@ -451,6 +451,7 @@ public class Seal : Enemy
 
         if (trackingTask == null)
         {
+            GameEvent.SendOnLost();
             StopTracking().Forget();
         }
     }

@@ -191,5 +191,10 @@ public class StealthGaugeUIController : MonoBehaviour
         {
             EnemyEvent.SendAddFurSeal(true);
         }
+
+        else if(currentGauge == EStealthGaugeState.Last)
+        {
+            EnemyEvent.SendMaximumAlert(true);
+        }
     }
 }

@@ -28,6 +28,14 @@ public static class Play
         Do($"click {button}", "wait 12");
     }
 
+    /// <summary>Sets the penguin down at a place in the level, standing still.</summary>
+    public static void Place(float x, float y = 0.4f)
+    {
+        GameObject penguin = Get("Penguin");
+        penguin.transform.position = new Vector3(x, y);
+        penguin.GetComponent<Rigidbody2D>().linearVelocity = Vector2.zero;
+    }
+
     public static void Do(params string[] commands)
     {
         foreach (string command in commands)
