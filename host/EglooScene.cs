@@ -10,8 +10,8 @@ using static SceneBuilder;
 /// snow bush to hide in, a chest, a pool (x 10 to 14), a fish lying on the far side, the igloo's
 /// boundary at x 17 and the exit at x 27. To the left a key, a guard seal at x -10, a sleeping
 /// seal at x -20, a second snow bush at x -24.5, a crate with a bottle on it at x -28, the fur
-/// seal's door at x -31 and a deep pool (x -42 to -34) with a killer whale, a jellyfish and an
-/// octopus.
+/// seal's door at x -31, a fence and a deep pool (x -42 to -34) with a killer whale, a jellyfish
+/// and an octopus.
 /// </summary>
 public static class EglooScene
 {
@@ -28,6 +28,7 @@ public static class EglooScene
             Solid("DeepPoolFloor", -38f, -6.5f, 8f, 1f, "Ground"),
             Solid("DeepPoolLeftSide", -41.9f, -3.3f, 0.2f, 5.4f, "Wall"),
             Solid("DeepPoolRightSide", -34.1f, -3.3f, 0.2f, 5.4f, "Wall"),
+            Solid("Fence", -33.5f, 0.5f, 0.2f, 1f, "Wall"),
             Solid("LeftWall", -50.5f, 5f, 1f, 10f, "Wall"),
             Solid("RightWall", 30.5f, 5f, 1f, 10f, "Wall"),
             Trigger("Water", 12f, -0.5f, 4f, 0.2f, "Water"),

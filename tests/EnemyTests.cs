@@ -111,4 +111,153 @@ public class EnemyTests
         Assert.False(sleeper.GetComponent<Animator>().GetBool("sleep"));
         Assert.False(sleeper.GetComponent<SpriteRenderer>().flipX);
     }
+
+    [Fact]
+    public void FurSealComesOutAtTheThirdLevelAndGoesBackBelowIt()
+    {
+        Detections(6);
+        GameObject furSeal = Play.Get("FurSeal");
+        Assert.NotNull(furSeal);
+        Assert.Equal(-31f, furSeal.transform.position.x);
+        Assert.Equal("door_open", Play.Get<SpriteRenderer>("Door").sprite.name);
+        Assert.Contains("audio: DoorOpen 3D at (-31, 1)", Play.Printed());
+
+        Play.Do("wait 2.5");
+        Assert.Equal("door_close", Play.Get<SpriteRenderer>("Door").sprite.name);
+        Assert.Contains("audio: DoorClose 3D at (-31, 1)", Play.Printed());
+        Play.Do("wait 1.5");
+        Assert.NotEqual(-31f, furSeal.transform.position.x, 1);
+
+        Play.Do("wait 4");
+        Assert.Equal(5f, Play.Get<Slider>("GaugeSlider").value);
+        Play.Do("wait 2");
+        Assert.False(furSeal.activeSelf);
+        Assert.Equal(-31f, furSeal.transform.position.x, 0);
+    }
+
+    [Fact]
+    public void KillerWhaleTurnsAtTheWallsAndChargesWhenItSeesThePenguin()
+    {
+        GameObject whale = Play.Get("KillerWhale");
+        bool facing = whale.GetComponent<SpriteRenderer>().flipX;
+        int turns = 0;
+        for (int i = 0; i < 200; i++)
+        {
+            Play.Do("wait 0.02");
+            Assert.InRange(whale.transform.position.x, -41f, -35f);
+            if (whale.GetComponent<SpriteRenderer>().flipX != facing)
+            {
+                facing = !facing;
+                turns++;
+            }
+        }
+        Assert.True(turns >= 2);
+        Assert.Equal(2f, Mathf.Abs(whale.GetComponent<Rigidbody2D>().linearVelocity.x), 2);
+
+        Play.Place(whale.transform.position.x + (facing ? 2.5f : -2.5f), -3f);
+        Play.Do("wait 0.04");
+        Assert.Equal(3.7f, Mathf.Abs(whale.GetComponent<Rigidbody2D>().linearVelocity.x), 2);
+    }
+
+    [Fact]
+    public void JellyFishRisesInSpurtsReadiesStrikesAndRests()
+    {
+        GameObject jelly = Play.Get("JellyFish");
+        float low = float.MaxValue, high = float.MinValue;
+        for (int i = 0; i < 100; i++)
+        {
+            Play.Do("wait 0.02");
+            low = System.Math.Min(low, jelly.transform.position.y);
+            high = System.Math.Max(high, jelly.transform.position.y);
+        }
+        Assert.True(high - low > 0.5f);
+
+        Play.Place(-34.9f, -5.6f);
+        Play.Do("wait 0.1");
+        Animator animator = jelly.GetComponent<Animator>();
+        Assert.True(animator.GetBool("ready"));
+        Assert.True(jelly.GetComponent<SpriteRenderer>().flipX);
+        Play.Do("wait 0.5");
+        Assert.True(animator.GetBool("attack"));
+        Assert.True(Play.Get<BoxCollider2D>("RightAttackCollider").enabled);
+        Assert.Equal(0f, Play.Get<Image>("Heart2").fillAmount);
+        Play.Do("wait 0.5");
+        Assert.False(animator.GetBool("attack"));
+        Assert.False(Play.Get<BoxCollider2D>("RightAttackCollider").enabled);
+        Play.Do("wait 1");
+        Assert.False(animator.GetBool("ready"));
+    }
+
+    [Fact]
+    public void OctopusInksAndSlowsThePenguinOnlyFromTheSecondLevel()
+    {
+        Player player = Play.Get<Player>("Penguin");
+        Play.Place(-40.5f, -5.6f);
+        Play.Do("wait 0.5");
+        Assert.Equal(0f, Play.Get<SpriteRenderer>("Octopus").color.a);
+        Assert.Null(Play.Get("Ink"));
+
+        Detections(4);
+        Play.Do("wait 0.1");
+        Assert.Equal(1f, Play.Get<SpriteRenderer>("Octopus").color.a);
+        Assert.Contains("audio: OctopusInk 3D at (-40.5, -5.6)", Play.Printed());
+        Assert.True(player.AttackedInk);
+        Assert.Equal(0.3f, Penguin.GetComponent<Animator>().speed);
+        Play.Do("wait 3.5");
+        Assert.InRange(Play.Get<Image>("Ink").color.a, 0.4f, 0.6f);
+        Play.Do("wait 4");
+        Assert.Equal(0f, Play.Get<Image>("Ink").color.a);
+        Assert.False(player.AttackedInk);
+    }
+
+    [Fact]
+    public void GaugeLevelsBringTheirEffectsAndFadeOneStepAtATime()
+    {
+        Seal sleeper = Play.Get<Seal>("SleepingSeal");
+        Play.Place(25f);
+        Detections(2);
+        Assert.True(Play.Field<bool>(sleeper, "upgrade"));
+        Detections(6);
+        Assert.Equal(8f, Play.Get<Slider>("GaugeSlider").value);
+        Assert.False(sleeper.Sleep);
+        Assert.True(Play.Get<SpriteRenderer>("SleepingSeal").flipX);
+        Assert.Equal(1f, Play.Get<SpriteRenderer>("Octopus").color.a);
+        Assert.NotNull(Play.Get("FurSeal"));
+        Play.Do("wait 0.5");
+        Assert.True(Play.Get<Rigidbody2D>("SleepingSeal").linearVelocity.x > 2.9f);
+
+        Play.Do("wait 6");
+        Assert.Equal(7f, Play.Get<Slider>("GaugeSlider").value);
+        Assert.Equal("thumbnail_normal", Play.Get<Image>("Thumbnail").sprite.name);
+        Play.Do("wait 24");
+        Assert.Equal(3f, Play.Get<Slider>("GaugeSlider").value);
+        Assert.Equal(0f, Play.Get<SpriteRenderer>("Octopus").color.a);
+        Assert.Null(Play.Get("FurSeal"));
+        Assert.True(Play.Field<bool>(sleeper, "upgrade"));
+        Play.Do("wait 12");
+        Assert.Equal(1f, Play.Get<Slider>("GaugeSlider").value);
+        Assert.False(Play.Field<bool>(sleeper, "upgrade"));
+    }
+
+    [Fact]
+    public void ShoutFlashesTheScanSpritesOfNearbyEnemiesAndObjects()
+    {
+        SpriteRenderer guard = Play.Get("GuardSeal").transform.GetChild(0).GetComponent<SpriteRenderer>();
+        SpriteRenderer crate = Play.Get("Crate").transform.GetChild(2).GetComponent<SpriteRenderer>();
+        Play.Place(-12.5f);
+        Play.Do("wait 0.1");
+        Play.Get<Player>("Penguin").Shout(true);
+        Assert.Equal(1f, guard.color.a);
+        Assert.Equal(0f, crate.color.a);
+        Play.Do("wait 0.55");
+        Assert.InRange(guard.color.a, 0.4f, 0.6f);
+        Play.Do("wait 0.7");
+        Assert.True(guard.color.a <= 0.01f);
+
+        Play.Place(-25f);
+        Play.Do("wait 0.1");
+        Play.Get<Player>("Penguin").Shout(true);
+        Assert.Equal(1f, crate.color.a);
+        Assert.True(guard.color.a <= 0.01f);
+    }
 }
