@@ -83,14 +83,14 @@ public static class EglooScene
         Activate(outdoor, sky, mountains, play, pool, lyingFish, camera, canvas);
     }
 
-    private static GameObject Trigger(string name, float x, float y, float width, float height, string tag)
+    public static GameObject Trigger(string name, float x, float y, float width, float height, string tag)
     {
         GameObject go = Root(name, x, y, tag);
         Box(go, width, height, trigger: true);
         return go;
     }
 
-    private static GameObject Key(float x, float y)
+    public static GameObject Key(float x, float y)
     {
         GameObject key = Trigger("Key", x, y, 0.5f, 0.5f, "Untagged");
         Sprite(key, "key_0");
@@ -98,7 +98,7 @@ public static class EglooScene
         return key;
     }
 
-    private static GameObject Chest(float x, float y)
+    public static GameObject Chest(float x, float y)
     {
         GameObject chest = Root("Chest", x, y);
         Sprite(chest, "chest_0");
@@ -151,7 +151,7 @@ public static class EglooScene
 
     private static BoxCollider2D Part(GameObject creature, string name) => Named(creature, name)?.GetComponent<BoxCollider2D>();
 
-    private static GameObject Seal(string name, float x, float y, float sight, bool sleeping)
+    public static GameObject Seal(string name, float x, float y, float sight, bool sleeping)
     {
         GameObject seal = Creature(name, x, y, true, 1.2f, 0.8f, 1f, "LeftCollider", "RightCollider", "LeftSlideCollider", "RightSlideCollider");
         Part(seal, "LeftSlideCollider").size = new Vector2(1.4f, 0.6f);
