@@ -1,5 +1,6 @@
-// Replacement for UniTask's method builder of async UniTaskVoid methods: an exception other than
-// OperationCanceledException is printed to standard error.
+// Replacement for UniTask's method builder of async UniTaskVoid methods: it runs like an async
+// UniTask method, and an exception other than OperationCanceledException is printed to standard
+// error.
 using System;
 using System.Runtime.CompilerServices;
 
@@ -7,9 +8,9 @@ namespace Cysharp.Threading.Tasks.CompilerServices
 {
     public struct AsyncUniTaskVoidMethodBuilder
     {
-        private UniTaskPromise promise;
+        private AsyncUniTaskMethodBuilder builder;
 
-        public static AsyncUniTaskVoidMethodBuilder Create() => new AsyncUniTaskVoidMethodBuilder { promise = new UniTaskPromise() };
+        public static AsyncUniTaskVoidMethodBuilder Create() => new AsyncUniTaskVoidMethodBuilder { builder = AsyncUniTaskMethodBuilder.Create() };
 
         public UniTaskVoid Task => default;
 
@@ -17,26 +18,16 @@ namespace Cysharp.Threading.Tasks.CompilerServices
 
         public void SetStateMachine(IAsyncStateMachine stateMachine) { }
 
-        public void SetResult() => promise.SetResult();
+        public void SetResult() => builder.SetResult();
 
         public void SetException(Exception exception) => UniTaskPromise.Report(exception);
 
         public void AwaitOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
             where TAwaiter : INotifyCompletion where TStateMachine : IAsyncStateMachine =>
-            awaiter.OnCompleted(Runner(ref stateMachine));
+            builder.AwaitOnCompleted(ref awaiter, ref stateMachine);
 
         public void AwaitUnsafeOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
             where TAwaiter : ICriticalNotifyCompletion where TStateMachine : IAsyncStateMachine =>
-            awaiter.UnsafeOnCompleted(Runner(ref stateMachine));
-
-        private Action Runner<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine
-        {
-            if (promise.runner == null)
-            {
-                IAsyncStateMachine boxed = stateMachine;
-                promise.runner = boxed.MoveNext;
-            }
-            return promise.runner;
-        }
+            builder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
     }
 }
