@@ -9,8 +9,6 @@ namespace UnityEngine
 
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
 
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] : "";
-
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;

@@ -4,6 +4,5 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 {
     public class AsyncOperationHandle
     {
-        public bool IsDone => true;
     }
 }
