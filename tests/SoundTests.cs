@@ -27,6 +27,10 @@ public class SoundTests
         SoundEvent.SendPlaySFXSound(EGameSoundType.SealCrying, Vector3.zero);
         Assert.Single(Playing("SealCrying"));
         Assert.Contains("audio: ItemGet 3D at (3, 4)", Play.Printed());
+
+        for (int i = 0; i < 6; i++)
+            SoundEvent.SendPlaySFXSound(EGameSoundType.BoxBroken, Vector3.zero);
+        Assert.Equal(5, Playing("BoxBroken").Length);
     }
 
     [Fact]
