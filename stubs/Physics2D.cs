@@ -180,12 +180,8 @@ namespace UnityEngine
                 return;
 
             Rigidbody2D ownBody = own.attachedRigidbody;
-            object argument = own;
-            if (trigger)
-            {
-                argument = other;
-            }
-            else
+            object argument = other;
+            if (!trigger)
             {
                 Rigidbody2D otherBody = other.attachedRigidbody;
                 argument = new Collision2D
