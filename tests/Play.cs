@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -60,14 +59,5 @@ public static class Play
     public static T Get<T>(string name) => GameObject.Find(name).GetComponent<T>();
 
     /// <summary>A serialized or private field of a game object's script.</summary>
-    public static T Field<T>(object target, string field)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo info = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (info != null)
-                return (T)info.GetValue(target);
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
-    }
+    public static T Field<T>(object target, string field) => (T)SceneBuilder.FieldOf(target, field).GetValue(target);
 }
