@@ -30,11 +30,7 @@ public class ItemTests
 
         Play.Do("wait 2");
         foreach (GameObject fish in LooseFish())
-        {
-            float x = fish.transform.position.x;
-            string key = x < Player.transform.position.x ? "A" : "D";
-            Play.Do($"press {key}", $"wait {System.Math.Abs(x - Player.transform.position.x) / 3f + 0.1f}", $"release {key}", "wait 0.1");
-        }
+            Play.WalkTo(fish.transform.position.x);
         Assert.Empty(LooseFish());
         int count = Player.FishCount;
         Assert.InRange(count, 2, 3);

@@ -35,6 +35,14 @@ public static class Play
         penguin.GetComponent<Rigidbody2D>().linearVelocity = Vector2.zero;
     }
 
+    /// <summary>Walks the penguin to x with A or D, then lets it settle.</summary>
+    public static void WalkTo(float x)
+    {
+        float from = Get("Penguin").transform.position.x;
+        string key = x < from ? "A" : "D";
+        Do($"press {key}", $"wait {Math.Abs(x - from) / 3f}", $"release {key}", "wait 0.2");
+    }
+
     public static void Do(params string[] commands)
     {
         foreach (string command in commands)

@@ -10,55 +10,48 @@ public class TutorialTests
     private static int ShownQuest() =>
         Enumerable.Range(0, 8).Single(i => Play.Get<TextMeshProUGUI>($"Quest{i}").enabled);
 
-    /// <summary>Walks to x with A or D, then lets the penguin settle.</summary>
-    private static void WalkTo(float x)
-    {
-        string key = x < Penguin.transform.position.x ? "A" : "D";
-        Play.Do($"press {key}", $"wait {System.Math.Abs(x - Penguin.transform.position.x) / 3f}", $"release {key}", "wait 0.2");
-    }
-
     [Fact]
     public void QuestsShowInTurnRestartAtTheSealAndEndInMain()
     {
         Play.Enter("TutorialButton");
         Assert.Equal(0, ShownQuest());
-        WalkTo(3f);
+        Play.WalkTo(3f);
         Play.Do("wait 1.2");
         Assert.Equal(0, ShownQuest());
-        WalkTo(-3f);
+        Play.WalkTo(-3f);
         Play.Do("wait 1.2");
         Assert.Equal(1, ShownQuest());
         Assert.NotNull(Play.Get("JumpMark"));
 
-        WalkTo(0f);
+        Play.WalkTo(0f);
         Play.Do("press Space", "wait 0.1", "release Space", "wait 2.5");
         Assert.Equal(2, ShownQuest());
-        WalkTo(6f);
+        Play.WalkTo(6f);
         Play.Do("wait 1");
         Assert.Equal(3, ShownQuest());
-        WalkTo(9f);
+        Play.WalkTo(9f);
         Play.Do("press LeftShift", "wait 0.2", "release LeftShift", "wait 1.2");
         Assert.Equal(4, ShownQuest());
 
-        WalkTo(11.5f);
-        WalkTo(14f);
+        Play.WalkTo(11.5f);
+        Play.WalkTo(14f);
         Play.Do("press G", "wait 0.1", "release G", "wait 1.2");
         Assert.Equal(5, ShownQuest());
         Play.Do("wait 1");
         foreach (GameObject fish in World.Objects.Where(go => go.name == "Fish" && go.activeInHierarchy).ToArray())
-            WalkTo(fish.transform.position.x);
-        WalkTo(9f);
+            Play.WalkTo(fish.transform.position.x);
+        Play.WalkTo(9f);
         Play.Do("press LeftShift", "wait 0.2", "release LeftShift", "wait 1.2");
         Assert.Equal(5, ShownQuest());
         Play.Do("press C", "wait 0.1", "release C", "wait 1.2");
         Assert.Equal(6, ShownQuest());
 
-        WalkTo(19f);
+        Play.WalkTo(19f);
         Play.Do("wait 1", "press S", "wait 1", "release S", "wait 1.2");
         Assert.Equal(7, ShownQuest());
 
         Play.Do("press W", "press D", "wait 2.5", "release W", "wait 1", "release D");
-        WalkTo(25f);
+        Play.WalkTo(25f);
         Play.Do("wait 1");
         Assert.Equal("Tutorial", Play.Scene);
         Assert.Equal(23f, Penguin.transform.position.x, 1);
