@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using TMPro;
 using Unity.Cinemachine;
@@ -73,6 +75,22 @@ public class EnemyTests
         Assert.True(guard.GetComponent<SpriteRenderer>().flipX);
         Assert.False(guard.GetComponent<Animator>().GetBool("angry"));
         Assert.Null(Play.Get("AlertIcon"));
+    }
+
+    [Fact]
+    public void GuardThatFindsThePenguinAgainBeforeGivingUpChasesItAgain()
+    {
+        var errors = new StringWriter();
+        Console.SetError(errors);
+        GameObject guard = Play.Get("GuardSeal");
+        Play.Place(-7f);
+        Play.Do("wait 0.3", "press D", "wait 2");
+        Assert.True(Play.Get<SpriteRenderer>("PlayerOutline").enabled);
+
+        Play.Do("release D", "press A", "wait 0.5", "release A", "wait 1.2");
+        Assert.True(guard.GetComponent<Animator>().GetBool("angry"));
+        Assert.True(guard.transform.position.x > -5f);
+        Assert.Equal("", errors.ToString());
     }
 
     [Fact]

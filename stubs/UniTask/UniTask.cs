@@ -1,6 +1,6 @@
 // Replacement for UniTask's UniTask: an awaitable whose continuations all run on the frame
 // loop's thread. Delay and WaitForSeconds count game time, Yield and NextFrame resume in the next
-// frame, WaitUntil checks once a frame; a cancelled token ends the wait inside Cancel().
+// frame, WaitUntil checks once a frame; a cancelled token ends the wait when the loop next runs it.
 using System;
 using System.Runtime.CompilerServices;
 using System.Threading;

@@ -1,5 +1,6 @@
 // Replacement for UniTask's player-loop runner: the waits in progress, resumed by the frame loop
-// from the frame after they began; a cancelled token ends its wait inside Cancel().
+// from the frame after they began. As UniTask's waits do by default, a wait sees its token's
+// cancellation when the loop runs it, and then throws OperationCanceledException at its await.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -14,7 +15,7 @@ namespace Cysharp.Threading.Tasks
             public UniTaskPromise promise;
             public Func<bool> ready;
             public long frame;
-            public CancellationTokenRegistration registration;
+            public CancellationToken token;
         }
 
         private static readonly List<Wait> waits = new List<Wait>();
@@ -28,16 +29,7 @@ namespace Cysharp.Threading.Tasks
                 return new UniTask(promise);
             }
 
-            var wait = new Wait { promise = promise, ready = ready, frame = World.Frame };
-            waits.Add(wait);
-            if (cancellationToken.CanBeCanceled)
-            {
-                wait.registration = cancellationToken.Register(() =>
-                {
-                    waits.Remove(wait);
-                    promise.SetException(new OperationCanceledException(cancellationToken));
-                });
-            }
+            waits.Add(new Wait { promise = promise, ready = ready, frame = World.Frame, token = cancellationToken });
             return new UniTask(promise);
         }
 
@@ -45,12 +37,18 @@ namespace Cysharp.Threading.Tasks
         {
             foreach (Wait wait in waits.ToArray())
             {
-                if (wait.frame >= World.Frame || wait.promise.IsCompleted || !waits.Contains(wait) || !wait.ready())
+                if (wait.frame >= World.Frame || !waits.Contains(wait))
+                    continue;
+
+                bool cancelled = wait.token.IsCancellationRequested;
+                if (!cancelled && !wait.ready())
                     continue;
 
                 waits.Remove(wait);
-                wait.registration.Dispose();
-                wait.promise.SetResult();
+                if (cancelled)
+                    wait.promise.SetException(new OperationCanceledException(wait.token));
+                else
+                    wait.promise.SetResult();
             }
         }
 
