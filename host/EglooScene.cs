@@ -76,6 +76,8 @@ public static class EglooScene
         CinemachineBasicMultiChannelPerlin perlin = camera.AddComponent<CinemachineBasicMultiChannelPerlin>();
 
         GameObject canvas = Canvas(perlin);
+        Player player = penguin.GetComponent<Player>();
+        Button(canvas, "ShoutButton").onClick.AddListener(() => player.Shout(true));
 
         Activate(penguin);
         Activate(scenery);

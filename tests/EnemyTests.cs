@@ -258,13 +258,12 @@ public class EnemyTests
     }
 
     [Fact]
-    public void ShoutFlashesTheScanSpritesOfNearbyEnemiesAndObjects()
+    public void ShoutButtonFlashesTheScanSpritesOfNearbyEnemiesAndObjectsUnlessHidden()
     {
         SpriteRenderer guard = Play.Get("GuardSeal").transform.GetChild(0).GetComponent<SpriteRenderer>();
         SpriteRenderer crate = Play.Get("Crate").transform.GetChild(2).GetComponent<SpriteRenderer>();
         Play.Place(-12.5f);
-        Play.Do("wait 0.1");
-        Play.Get<Player>("Penguin").Shout(true);
+        Play.Do("wait 0.1", "click ShoutButton");
         Assert.Equal(1f, guard.color.a);
         Assert.Equal(0f, crate.color.a);
         Play.Do("wait 0.55");
@@ -272,9 +271,10 @@ public class EnemyTests
         Play.Do("wait 0.7");
         Assert.True(guard.color.a <= 0.01f);
 
-        Play.Place(-25f);
-        Play.Do("wait 0.1");
-        Play.Get<Player>("Penguin").Shout(true);
+        Play.Place(-24.5f);
+        Play.Do("wait 0.1", "press LeftShift", "wait 0.1", "click ShoutButton");
+        Assert.Equal(0f, crate.color.a);
+        Play.Do("release LeftShift", "wait 0.1", "click ShoutButton");
         Assert.Equal(1f, crate.color.a);
         Assert.True(guard.color.a <= 0.01f);
     }
