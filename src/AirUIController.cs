@@ -51,7 +51,7 @@ public class AirUIController : MonoBehaviour
         airTask?.Cancel();
         airTask?.Dispose();
         airTask = new CancellationTokenSource();
-        var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(this.GetCancellationTokenOnDestroy(), airTask.Token);
+        using var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(this.GetCancellationTokenOnDestroy(), airTask.Token);
         CancellationToken token = linkedCts.Token;
         // Icons up to currentAir show at once, so the bar reappears whenever the swim state
         // changes.

@@ -33,6 +33,7 @@ public class CameraShakeController : MonoBehaviour
         shakeTask?.Dispose();
         
         shakeTask = new CancellationTokenSource();
+        CancellationTokenSource cts = shakeTask;
         // Linked so the wait ends when this object is destroyed or when a newer shake replaces
         // this one.
         using var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(this.GetCancellationTokenOnDestroy() , shakeTask.Token);
@@ -52,8 +53,12 @@ public class CameraShakeController : MonoBehaviour
         }
         finally
         {
-            perlin.AmplitudeGain = 0f;
-            perlin.FrequencyGain = 0f;
+            // A shake that a newer one replaced leaves the gains to it.
+            if (shakeTask == cts)
+            {
+                perlin.AmplitudeGain = 0f;
+                perlin.FrequencyGain = 0f;
+            }
         }
     }
 }

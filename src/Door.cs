@@ -55,7 +55,11 @@ public class Door : Object
     /// </summary>
     private async UniTaskVoid ActiveDoor(bool active)
     {
+        // A new activation cancels the wait of the one before, so only the newest closes the door.
+        activeDoorTask?.Cancel();
+        activeDoorTask?.Dispose();
         activeDoorTask = new CancellationTokenSource();
+        CancellationTokenSource cts = activeDoorTask;
         using var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(this.GetCancellationTokenOnDestroy(), activeDoorTask.Token);
         CancellationToken token = linkedCts.Token;
 
@@ -79,10 +83,13 @@ public class Door : Object
         {}
         finally
         {
-            // The source is cleared whether the wait finished or was cancelled, so OnDestroy never
-            // cancels a disposed source.
-            activeDoorTask?.Dispose();
-            activeDoorTask = null;
+            // The source is cleared once its wait ends, so OnDestroy never cancels a disposed
+            // source; a newer activation's source is kept.
+            if (activeDoorTask == cts)
+            {
+                activeDoorTask.Dispose();
+                activeDoorTask = null;
+            }
         }
     }
 

@@ -426,6 +426,7 @@ public class FurSeal : Enemy
     private async UniTaskVoid StopTracking()
     {
         trackingTask = new CancellationTokenSource();
+        CancellationTokenSource cts = trackingTask;
         using var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(trackingTask.Token, this.GetCancellationTokenOnDestroy());
 
         try
@@ -449,6 +450,7 @@ public class FurSeal : Enemy
             }
 
             anim.SetBool("angry", false);
+            myScanAnim.SetBool("angry", false);
         }
         catch (OperationCanceledException)
         {
@@ -457,9 +459,12 @@ public class FurSeal : Enemy
         finally
         {
             // Runs on both completion and cancel, so the next loss of sight can start a new
-            // countdown.
-            trackingTask?.Dispose();
-            trackingTask = null;
+            // countdown. Only this countdown's own source is cleared; a newer one keeps its own.
+            if (trackingTask == cts)
+            {
+                trackingTask.Dispose();
+                trackingTask = null;
+            }
         }
     }
 }

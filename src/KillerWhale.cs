@@ -219,6 +219,8 @@ public class KillerWhale : Enemy
         {
             nowTracking = true;
             TickReset();
+            // Seeing the player again ends a give-up countdown that is running.
+            trackingTask?.Cancel();
 
             if(render.flipX) // 오른쪽이면
             {

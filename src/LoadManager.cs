@@ -51,6 +51,7 @@ public class LoadManager : Singleton<LoadManager>
     private async UniTaskVoid LoadScene(ESceneType sceneType , bool loading)
     {
         loadSceneTask = new CancellationTokenSource();
+        CancellationTokenSource cts = loadSceneTask;
         using var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(this.GetCancellationTokenOnDestroy() , loadSceneTask.Token);
         
         var token = linkedCts.Token;
@@ -77,20 +78,20 @@ public class LoadManager : Singleton<LoadManager>
                 // load is ready.
                 while (asyncLoad.progress < 0.9f)
                 {
-                    await UniTask.Yield();
+                    await UniTask.Yield(token);
                 }
                 
                 // Waits a fixed 10 seconds after loading, before the transition may finish.
-                await UniTask.WaitForSeconds(10f);
+                await UniTask.WaitForSeconds(10f, cancellationToken: token);
                 // Switches scenes only when the transition object's animation is 80% through.
-                await UniTask.WaitUntil(() => objAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.8f);
+                await UniTask.WaitUntil(() => objAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.8f, cancellationToken: token);
                 asyncLoad.allowSceneActivation = true;
         
                 loadingAnimator.SetBool("isLoad", false);
                 SoundEvent.SendPlaySFXSound(EGameSoundType.SceneTransition , transform.position , false);
                 // Play starts only when the closing animation is 80% done, so the play timer
                 // excludes the transition.
-                await UniTask.WaitUntil(() => loadingAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.8f);
+                await UniTask.WaitUntil(() => loadingAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.8f, cancellationToken: token);
                 GameEvent.SendGameStart(true);
             }
             else
@@ -107,8 +108,11 @@ public class LoadManager : Singleton<LoadManager>
         }
         finally
         {
-            // Clears the flag whether the load finished or was cancelled.
-            isLoading = false;
+            // Clears the flag unless a newer load replaced this one and goes on loading.
+            if (loadSceneTask == cts)
+            {
+                isLoading = false;
+            }
         }
     }
 }

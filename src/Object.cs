@@ -181,8 +181,9 @@ public class Object : MonoBehaviour
     /// </summary>
     private async UniTaskVoid ScanDisappear()
     {
+        scanTask?.Dispose();
         scanTask = new CancellationTokenSource();
-        var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(scanTask.Token, this.GetCancellationTokenOnDestroy());
+        using var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(scanTask.Token, this.GetCancellationTokenOnDestroy());
         CancellationToken token = linkedCts.Token;
         await UniTask.Delay(TimeSpan.FromSeconds(0.1f), cancellationToken: token);
         Color color = myScanRedner.color;
@@ -190,7 +191,8 @@ public class Object : MonoBehaviour
         {
             color.a -= 0.1f;
             myScanRedner.color = color;
-            // Each step calls itself again, so scanTask is replaced by a new source every step.
+            // Each step calls itself again, so scanTask is replaced by a new source every step and
+            // the old one is disposed.
             ScanDisappear().Forget();
         }
         else

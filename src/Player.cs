@@ -415,7 +415,7 @@ public class Player : Mover
         Mover searcher = collision.transform.parent.gameObject.GetComponent<Mover>();
 
         // 상호작용 중이거나 무적 상대에게는 공격받지 않음
-        if (enemy != null && enemy.Sleep || !enemy.IsDamageable)
+        if (enemy == null || enemy.Sleep || !enemy.IsDamageable)
         {
             // When the hit is ignored and moverSliderValue is above 0.4, the other Mover is moved
             // to the "Ignore" layer.

@@ -310,15 +310,15 @@ public class Seal : Enemy
         }
 
         var playerRay = Physics2D.BoxCast(center, size, 0, dir, distance, LayerMaskFor(LAYER_PLAYER));
-        // This long wall cast is used for line of sight only. A wall anywhere within tracking
-        // distance hides the player, even one behind the player.
+        // This long wall cast is used for line of sight only. A wall hides the player only when
+        // it is nearer than the player.
         var wallRay = Physics2D.BoxCast(center, size, 0, dir, distance, LayerMaskFor(LAYER_WALL));
         var fishRay = Physics2D.BoxCast(center, size, 0, dir, distance, LayerMaskFor(LAYER_FISH));
         distance = 0.2f;
         // The short probe is what the caller uses for turning at walls, as in FurSeal.
         var wallRay2 = Physics2D.BoxCast(center, size, 0, dir, distance, LayerMaskFor(LAYER_WALL));
 
-        if (wallRay.collider != null)
+        if (wallRay.collider != null && wallRay.distance < playerRay.distance)
         {
             // A default RaycastHit2D has a null collider, so the player counts as not seen.
             playerRay = new RaycastHit2D();
@@ -491,18 +491,18 @@ public class Seal : Enemy
             GameEvent.SendOnDetected();
             EnemyEvent.SendHearSound(this.transform.position, sealData.shoutSoundValue, true);
 
-            // Waits one frame before reading the length, presumably so the animator is on the
-            // shout state set above. The read still happens before the await, so it reflects the
-            // state at that moment.
+            // Waits one frame before reading the length, so the animator is on the shout state set
+            // above.
+            await UniTask.NextFrame();
             var nextTime = anim.GetCurrentAnimatorStateInfo(0).length;
 
-            await UniTask.NextFrame();
             await UniTask.WaitForSeconds(nextTime, cancellationToken: token);
 
             nowTracking = true;
             isReturn = false;
 
             anim.SetBool("shout", false);
+            myScanAnim.SetBool("shout", false);
             anim.SetBool("angry", true);
 
             // One extra frame lets the angry transition start before chase movement resumes.
@@ -582,6 +582,7 @@ public class Seal : Enemy
     private async UniTaskVoid StopTracking()
     {
         trackingTask = new CancellationTokenSource();
+        CancellationTokenSource cts = trackingTask;
         using var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(trackingTask.Token, this.GetCancellationTokenOnDestroy());
 
         try
@@ -620,8 +621,13 @@ public class Seal : Enemy
         }
         finally
         {
-            trackingTask?.Dispose();
-            trackingTask = null;
+            // Only this countdown's own source is cleared; the one that cancelled it has already
+            // disposed it, and a newer countdown keeps its own.
+            if (trackingTask == cts)
+            {
+                trackingTask.Dispose();
+                trackingTask = null;
+            }
         }
     }
 

@@ -179,7 +179,7 @@ public class SettingManager : Singleton<SettingManager>
             SoundEvent.SendPlaySFXSound(EGameSoundType.SettingButtonClick, transform.position, false);
             // SelectedLocale can only be set after localization has initialized; a cancel during
             // this await skips the locale change.
-            await LocalizationSettings.InitializationOperation.ToUniTask();
+            await LocalizationSettings.InitializationOperation.ToUniTask(cancellationToken: linkedCts.Token);
             // Uses the enum value as a list index, so with fewer loaded locales than the value,
             // this line throws.
             LocalizationSettings.SelectedLocale = LocalizationSettings.AvailableLocales.Locales[(int)language];

@@ -10,7 +10,7 @@ public class Singleton<T> : MonoBehaviour where T : Singleton<T>
     {
         // A duplicate returns before SingletonAwake, but its other messages, such as Start and
         // OnEnable, still reach the hooks.
-        if (instance != null)
+        if (instance != null && instance != this)
         {
             Destroy(gameObject);
             return;

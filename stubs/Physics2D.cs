@@ -40,7 +40,7 @@ namespace UnityEngine
                 if (tMin < bestDistance)
                 {
                     bestDistance = tMin;
-                    best = new RaycastHit2D { collider = collider };
+                    best = new RaycastHit2D { collider = collider, distance = tMin };
                 }
             }
             return best;

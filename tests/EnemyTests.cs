@@ -63,6 +63,7 @@ public class EnemyTests
         Play.Do("press D", "wait 1.5");
         Assert.True(guard.transform.position.x > -9.5f);
         Assert.True(guard.GetComponent<Animator>().GetBool("angry"));
+        Assert.False(guard.transform.GetChild(0).GetComponent<Animator>().GetBool("shout"));
         Play.Do("wait 0.5");
         SpriteRenderer outline = Play.Get<SpriteRenderer>("PlayerOutline");
         Assert.True(outline.enabled);
@@ -75,6 +76,28 @@ public class EnemyTests
         Assert.True(guard.GetComponent<SpriteRenderer>().flipX);
         Assert.False(guard.GetComponent<Animator>().GetBool("angry"));
         Assert.Null(Play.Get("AlertIcon"));
+    }
+
+    [Fact]
+    public void GuardSeesThePenguinInFrontOfAWall()
+    {
+        Play.Get("GuardSeal").transform.position = new Vector3(25f, 0.4f);
+        Play.Place(28.5f);
+        Play.Do("wait 0.3");
+        Assert.Contains("audio: SealCrying 3D at (25, 0.4)", Play.Printed());
+    }
+
+    [Fact]
+    public void ASecondDetectionDuringAShakeShakesForTheFullTimeAgain()
+    {
+        CinemachineBasicMultiChannelPerlin perlin = Play.Get<CinemachineBasicMultiChannelPerlin>("Camera");
+        Detections(1);
+        Play.Do("wait 0.2");
+        Detections(1);
+        Play.Do("wait 0.2");
+        Assert.Equal(1f, perlin.AmplitudeGain);
+        Play.Do("wait 0.2");
+        Assert.Equal(0f, perlin.AmplitudeGain);
     }
 
     [Fact]
@@ -154,6 +177,40 @@ public class EnemyTests
     }
 
     [Fact]
+    public void FurSealAndItsScanCalmDownAfterLosingThePenguin()
+    {
+        Detections(6);
+        GameObject furSeal = Play.Get("FurSeal");
+        Animator scan = furSeal.transform.GetChild(0).GetComponent<Animator>();
+        Play.Place(-32.8f);
+        Play.Do("wait 0.1");
+        Assert.True(scan.GetBool("angry"));
+
+        Play.Place(2f);
+        Play.Do("wait 3.5");
+        Assert.False(furSeal.GetComponent<Animator>().GetBool("angry"));
+        Assert.False(scan.GetBool("angry"));
+    }
+
+    [Fact]
+    public void DoorThatLetsTheFurSealOutAgainStaysOpenForItsFullTime()
+    {
+        Detections(6);
+        GameObject furSeal = Play.Get("FurSeal");
+        for (int i = 0; i < 1000 && furSeal.activeSelf; i++)
+            Play.Do("wait 0.02");
+        Assert.False(furSeal.activeSelf);
+
+        Play.Do("wait 1");
+        Detections(1);
+        Assert.True(furSeal.activeSelf);
+        Play.Do("wait 1.5");
+        Assert.Equal("door_open", Play.Get<SpriteRenderer>("Door").sprite.name);
+        Play.Do("wait 0.6");
+        Assert.Equal("door_close", Play.Get<SpriteRenderer>("Door").sprite.name);
+    }
+
+    [Fact]
     public void KillerWhaleTurnsAtTheWallsAndChargesWhenItSeesThePenguin()
     {
         GameObject whale = Play.Get("KillerWhale");
@@ -175,6 +232,25 @@ public class EnemyTests
         Play.Place(whale.transform.position.x + (facing ? 2.5f : -2.5f), -3f);
         Play.Do("wait 0.04");
         Assert.Equal(3.7f, Mathf.Abs(whale.GetComponent<Rigidbody2D>().linearVelocity.x), 2);
+    }
+
+    [Fact]
+    public void KillerWhaleThatSeesThePenguinAgainKeepsCharging()
+    {
+        GameObject whale = Play.Get("KillerWhale");
+        Play.Field<KillerWhaleData>(whale.GetComponent<KillerWhale>(), "killerWhaleData").trackingTime = 0.2f;
+        whale.transform.position = new Vector3(-38f, -3f);
+        float ahead = whale.GetComponent<SpriteRenderer>().flipX ? 2.5f : -2.5f;
+        Play.Place(-38f + ahead, -3f);
+        Play.Do("wait 0.04");
+        Play.Place(-38f - ahead, -3f);
+        Play.Do("wait 0.04");
+        for (int i = 0; i < 15; i++)
+        {
+            Play.Place(whale.transform.position.x + ahead, -3f);
+            Play.Do("wait 0.02");
+            Assert.True(whale.GetComponent<Animator>().GetBool("attack"));
+        }
     }
 
     [Fact]

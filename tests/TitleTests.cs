@@ -37,6 +37,20 @@ public class TitleTests
     }
 
     [Fact]
+    public void ALoadRequestedDuringAnotherOneReplacesIt()
+    {
+        Play.Boot();
+        Play.Do("click StartButton", "wait 1");
+        LoadEvent.SendLoadScene(ESceneType.Tutorial);
+        Play.Do("wait 10.5");
+        Assert.True(LoadManager.Instance.IsLoading);
+        Play.Do("wait 1");
+        Assert.Equal("Tutorial", Play.Scene);
+        Assert.Equal(ESceneType.Tutorial, LoadManager.Instance.CurrentScene);
+        Assert.False(LoadManager.Instance.IsLoading);
+    }
+
+    [Fact]
     public void TutorialButtonLoadsTheTutorialWithItsMusic()
     {
         Play.Enter("TutorialButton");

@@ -1,5 +1,6 @@
 // Replacement for UniTask's extensions that the game calls: the destroy token of a behaviour, and
-// ToUniTask on the localization start-up handle, which is done at once.
+// ToUniTask on the localization start-up handle, which is done at once unless the token is
+// already cancelled.
 using System.Threading;
 using UnityEngine;
 using UnityEngine.ResourceManagement.AsyncOperations;
@@ -17,6 +18,7 @@ namespace Cysharp.Threading.Tasks
             return behaviour.destroyCancellation.Token;
         }
 
-        public static UniTask ToUniTask(this AsyncOperationHandle handle) => default;
+        public static UniTask ToUniTask(this AsyncOperationHandle handle, CancellationToken cancellationToken = default) =>
+            cancellationToken.IsCancellationRequested ? UniTaskScheduler.Schedule(() => true, cancellationToken) : default;
     }
 }
