@@ -41,7 +41,8 @@ public class LoadManager : Singleton<LoadManager>
 
     private void CallLoadScene(ESceneType sceneType , bool loading)
     {
-        // A new request cancels any load still in progress so that two loads never race.
+        // A new request cancels any load still in progress, so only the newest one starts play
+        // and clears the loading flag.
         loadSceneTask?.Cancel();
         loadSceneTask?.Dispose();
         loadSceneTask = null;
@@ -78,19 +79,21 @@ public class LoadManager : Singleton<LoadManager>
                 // load is ready.
                 while (asyncLoad.progress < 0.9f)
                 {
-                    await UniTask.Yield(token);
+                    await UniTask.Yield();
                 }
                 
                 // Waits a fixed 10 seconds after loading, before the transition may finish.
-                await UniTask.WaitForSeconds(10f, cancellationToken: token);
+                await UniTask.WaitForSeconds(10f);
                 // Switches scenes only when the transition object's animation is 80% through.
-                await UniTask.WaitUntil(() => objAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.8f, cancellationToken: token);
+                await UniTask.WaitUntil(() => objAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.8f);
                 asyncLoad.allowSceneActivation = true;
         
                 loadingAnimator.SetBool("isLoad", false);
                 SoundEvent.SendPlaySFXSound(EGameSoundType.SceneTransition , transform.position , false);
                 // Play starts only when the closing animation is 80% done, so the play timer
-                // excludes the transition.
+                // excludes the transition. The engine cannot call off a held scene load, which
+                // would stall every later one, so a load that a newer request replaced stops only
+                // here, after its activation was allowed.
                 await UniTask.WaitUntil(() => loadingAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.8f, cancellationToken: token);
                 GameEvent.SendGameStart(true);
             }

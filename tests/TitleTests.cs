@@ -40,11 +40,14 @@ public class TitleTests
     public void ALoadRequestedDuringAnotherOneReplacesIt()
     {
         Play.Boot();
+        int starts = 0;
+        System.Action<bool> count = _ => starts++;
+        GameEvent.GameStart += count;
         Play.Do("click StartButton", "wait 1");
         LoadEvent.SendLoadScene(ESceneType.Tutorial);
-        Play.Do("wait 10.5");
-        Assert.True(LoadManager.Instance.IsLoading);
-        Play.Do("wait 1");
+        Play.Do("wait 12");
+        GameEvent.GameStart -= count;
+        Assert.Equal(1, starts);
         Assert.Equal("Tutorial", Play.Scene);
         Assert.Equal(ESceneType.Tutorial, LoadManager.Instance.CurrentScene);
         Assert.False(LoadManager.Instance.IsLoading);
