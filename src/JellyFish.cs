@@ -4,7 +4,7 @@ using Cysharp.Threading.Tasks;
 using UnityEngine;
 
 /// <summary>
-/// 플레이어를 감지하면 고속으로 침투하여 기습 공격을 합니다. 7일차
+/// 플레이어를 감지하면 고속으로 침투하여 기습 공격을 합니다.
 /// 대비해야 할 적.
 /// </summary>
 public class JellyFish : Enemy

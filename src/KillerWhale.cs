@@ -5,7 +5,6 @@ using UnityEngine;
 
 /// <summary>
 /// 일정 간격으로 공격 or 다른 방향으로 이동
-/// 7일차
 /// 대비해야 할 적.
 /// </summary>
 public class KillerWhale : Enemy

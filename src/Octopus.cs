@@ -6,7 +6,6 @@ using UnityEngine.Rendering.Universal;
 
 /// <summary>
 /// 잠수 중에는 시야가 짧아짐, 잠수 중 공격 불가
-/// 3일차
 /// </summary>
 public class Octopus : Enemy
 {
