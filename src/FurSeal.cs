@@ -159,7 +159,7 @@ public class FurSeal : Enemy
             // flipX false means facing left. Scan and the wall check both derive direction from
             // this flag.
             render.flipX = false;
-            myScanRedner.flipX = false;
+            myScanRender.flipX = false;
 
             leftCollider.enabled = true;
             rightCollider.enabled = false;
@@ -171,7 +171,7 @@ public class FurSeal : Enemy
         {
             col = rightCollider;
             render.flipX = true;
-            myScanRedner.flipX = true;
+            myScanRender.flipX = true;
 
             leftCollider.enabled = false;
             rightCollider.enabled = true;

@@ -25,7 +25,7 @@ public class KillerWhale : Enemy
     // 틱 변수
     private float tickTime;     // 틱 시간
     
-    // kiler Whale에서 사용하는 값들
+    // killer Whale에서 사용하는 값들
     public enum EKillerWhaleDic
     {
         /// <summary>
@@ -77,7 +77,7 @@ public class KillerWhale : Enemy
     /// </summary>
     public override void EnemyFixedUpdate()
     {
-        ProcessScaning(); // 탐색
+        ProcessScanning(); // 탐색
         ApplyMove(); // 행동
     }
 
@@ -101,7 +101,7 @@ public class KillerWhale : Enemy
         {
             col = leftCollider;
             render.flipX = false;
-            myScanRedner.flipX = false;
+            myScanRender.flipX = false;
 
             leftCollider.enabled = true;
             rightCollider.enabled = false;
@@ -113,7 +113,7 @@ public class KillerWhale : Enemy
         {
             col = rightCollider;
             render.flipX = true;
-            myScanRedner.flipX = true;
+            myScanRender.flipX = true;
 
             leftCollider.enabled = false;
             rightCollider.enabled = true;
@@ -210,7 +210,7 @@ public class KillerWhale : Enemy
     /// <summary>
     /// 주변 감지
     /// </summary>
-    private void ProcessScaning()
+    private void ProcessScanning()
     {
         lastScan = Scan();
         // 감지 유무

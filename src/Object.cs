@@ -28,7 +28,7 @@ public class Object : MonoBehaviour
 
 
     [SerializeField] protected GameObject myScanObj;
-    protected SpriteRenderer myScanRedner;
+    protected SpriteRenderer myScanRender;
     protected SpriteRenderer render;
     protected Animator anim;
 
@@ -80,7 +80,7 @@ public class Object : MonoBehaviour
 
         if (myScanObj != null)
         {
-            myScanRedner = myScanObj.GetComponent<SpriteRenderer>();
+            myScanRender = myScanObj.GetComponent<SpriteRenderer>();
         }
 
         // anim and render are fetched before ObjectAwake, so subclasses can use them there.
@@ -168,9 +168,9 @@ public class Object : MonoBehaviour
             scanTask.Dispose();
         }
 
-        Color color = myScanRedner.color;
+        Color color = myScanRender.color;
         color.a = 1f;
-        myScanRedner.color = color;
+        myScanRender.color = color;
         ScanDisappear().Forget();
 
     }
@@ -186,11 +186,11 @@ public class Object : MonoBehaviour
         using var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(scanTask.Token, this.GetCancellationTokenOnDestroy());
         CancellationToken token = linkedCts.Token;
         await UniTask.Delay(TimeSpan.FromSeconds(0.1f), cancellationToken: token);
-        Color color = myScanRedner.color;
+        Color color = myScanRender.color;
         if (color.a > 0f)
         {
             color.a -= 0.1f;
-            myScanRedner.color = color;
+            myScanRender.color = color;
             // Each step calls itself again, so scanTask is replaced by a new source every step and
             // the old one is disposed.
             ScanDisappear().Forget();

@@ -9,7 +9,7 @@ using UnityEngine.Rendering.Universal;
 /// </summary>
 public class Octopus : Enemy
 {
-    // octupos variable
+    // Octopus variable
     [SerializeField] private OctopusData octopusData; // 데이터
 
     private bool nowAttack;   // 공격 여부
@@ -25,7 +25,7 @@ public class Octopus : Enemy
         // 현재 문어 투명 값 가져오기
         Color temp = render.color;
         // Starts invisible with both body colliders off, so it cannot be touched until
-        // ActiveOutopus(true).
+        // ActiveOctopus(true).
         temp.a = 0; // 투명
         render.color = temp;
 
@@ -41,7 +41,7 @@ public class Octopus : Enemy
         base.EnemyOnEnable();
 
         // 문어가 활성화되면 해당 함수 호출
-        EnemyEvent.ActiveOutopus += ActiveOutopus;
+        EnemyEvent.ActiveOctopus += ActiveOctopus;
     }
 
     /// <summary>
@@ -51,14 +51,14 @@ public class Octopus : Enemy
     {
         base.EnemyOnDisable();
 
-        EnemyEvent.ActiveOutopus -= ActiveOutopus;
+        EnemyEvent.ActiveOctopus -= ActiveOctopus;
     }
 
     /// <summary>
     /// 문어 활성화 함수
     /// </summary>
     /// <param name="active">활성화 여부</param>
-    private void ActiveOutopus(bool active)
+    private void ActiveOctopus(bool active)
     {
         if (active)
         {

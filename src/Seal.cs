@@ -189,7 +189,7 @@ public class Seal : Enemy
         {
             col = leftCollider;
             render.flipX = false;
-            myScanRedner.flipX = false;
+            myScanRender.flipX = false;
 
             leftCollider.enabled = true;
             rightCollider.enabled = false;
@@ -200,7 +200,7 @@ public class Seal : Enemy
         {
             col = rightCollider;
             render.flipX = true;
-            myScanRedner.flipX = true;
+            myScanRender.flipX = true;
 
             leftCollider.enabled = false;
             rightCollider.enabled = true;

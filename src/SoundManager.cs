@@ -27,7 +27,7 @@ public class SoundManager : Singleton<SoundManager>
         SoundEvent.PlaySFXSound += SFXSoundPlay;                      // 효과음 재생
         SoundEvent.ChangeBackgroundVolume += BackgroundVolume;        // 배경음 크기 조절
         SoundEvent.ChangeSFXVolume += SFXVolume;                      // 효과음 크기 조절
-        SoundEvent.ActiveBackgroundSound += BacgroundActive;          // 배경음 활성화
+        SoundEvent.ActiveBackgroundSound += BackgroundActive;         // 배경음 활성화
     }
 
     /// <summary>
@@ -41,7 +41,7 @@ public class SoundManager : Singleton<SoundManager>
         SoundEvent.PlaySFXSound -= SFXSoundPlay;                      // 효과음 재생
         SoundEvent.ChangeBackgroundVolume -= BackgroundVolume;        // 배경음 크기 조절
         SoundEvent.ChangeSFXVolume -= SFXVolume;                      // 효과음 크기 조절
-        SoundEvent.ActiveBackgroundSound -= BacgroundActive;          // 배경음 활성화
+        SoundEvent.ActiveBackgroundSound -= BackgroundActive;         // 배경음 활성화
 
     }
 
@@ -80,7 +80,7 @@ public class SoundManager : Singleton<SoundManager>
     /// 배경음을 활성화 or 비활성화 합니다.
     /// </summary>
     /// <param name="isActive">활성화 여부</param>
-    private void BacgroundActive(bool isActive)
+    private void BackgroundActive(bool isActive)
     {
         if (isActive)
         {

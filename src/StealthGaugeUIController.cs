@@ -131,7 +131,7 @@ public class StealthGaugeUIController : MonoBehaviour
 
             else if (currentGauge < EStealthGaugeState.Second)
             {
-                EnemyEvent.SendActiveOutopus(false);
+                EnemyEvent.SendActiveOctopus(false);
             }
 
             else if (currentGauge < EStealthGaugeState.Third)
@@ -184,7 +184,7 @@ public class StealthGaugeUIController : MonoBehaviour
 
         else if(currentGauge == EStealthGaugeState.Second)
         {
-            EnemyEvent.SendActiveOutopus(true);
+            EnemyEvent.SendActiveOctopus(true);
         }
 
         else if(currentGauge == EStealthGaugeState.Third)
