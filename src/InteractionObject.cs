@@ -25,10 +25,10 @@ public class InteractionObject : Object
     protected RaycastHit2D CheckPlatform()
     {
         Vector3 boundSize = col.bounds.size;
-        Vector2 size = Vector2.down;
+        Vector2 direction = Vector2.down;
         boundSize.y /= 5.0f;
-        int layer = LayerMaskFor(LAYER_GROUND);
-        RaycastHit2D hit2D = Physics2D.Raycast(col.bounds.center, size, rayDistance, layer);
+        int layerMask = LayerMaskFor(LAYER_GROUND);
+        RaycastHit2D hit2D = Physics2D.Raycast(col.bounds.center, direction, rayDistance, layerMask);
 
         return hit2D;
     }

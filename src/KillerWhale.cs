@@ -21,7 +21,7 @@ public class KillerWhale : Enemy
     private bool coolTracking;     // 추적 해제 딜레이
     // 탐색 관련
     private CancellationTokenSource trackingTask;   // 공격 리페칭 실행 방지 토큰
-    private (RaycastHit2D, RaycastHit2D, Vector2) lastScan; // 캐싱을 통한 오브젝트 조회 최소화
+    private (RaycastHit2D playerRay, RaycastHit2D wallRay, Vector2 dir) lastScan; // 캐싱을 통한 오브젝트 조회 최소화
     // 틱 변수
     private float tickTime;     // 틱 시간
     
@@ -151,30 +151,30 @@ public class KillerWhale : Enemy
     /// <summary>
     /// 플레이어와 벽 감지
     /// </summary>
-    public (RaycastHit2D, RaycastHit2D, Vector2) Scan()
+    public (RaycastHit2D playerRay, RaycastHit2D wallRay, Vector2 dir) Scan()
     {
         // 충돌체의 현재 정보
         Vector3 originPosition = col.bounds.center;
         Vector3 originSize = col.bounds.size;
-        Vector2 movePostion = Vector2.zero;
+        Vector2 dir = Vector2.zero;
         // 길이
         float trackingRange = 4.5f;
         // 방향성 조회
         if (render.flipX) // flip이 true이면 오른쪽을 본다는 조건 하에
         {
-            movePostion = Vector2.right;
+            dir = Vector2.right;
         }
         else
         {
-            movePostion = Vector2.left;
+            dir = Vector2.left;
         }
 
-        var hitInfo = Physics2D.BoxCast(originPosition, originSize, 0f, movePostion, trackingRange, LayerMask.GetMask("Player"));
+        var playerRay = Physics2D.BoxCast(originPosition, originSize, 0f, dir, trackingRange, LayerMask.GetMask("Player"));
         // 벽 감지
         trackingRange = 1.5f;
-        var hitInfo2 = Physics2D.BoxCast(originPosition, originSize, 0f, movePostion, trackingRange, LayerMask.GetMask("Wall"));
+        var wallRay = Physics2D.BoxCast(originPosition, originSize, 0f, dir, trackingRange, LayerMask.GetMask("Wall"));
 
-        return (hitInfo, hitInfo2, movePostion);
+        return (playerRay, wallRay, dir);
     }
 
     /// <summary>
@@ -214,7 +214,7 @@ public class KillerWhale : Enemy
     {
         lastScan = Scan();
         // 감지 유무
-        if(lastScan.Item1.collider != null)
+        if(lastScan.playerRay.collider != null)
         {
             nowTracking = true;
             TickReset();
@@ -237,7 +237,7 @@ public class KillerWhale : Enemy
         }
 
         // 벽 감지
-        if (lastScan.Item2.collider != null)
+        if (lastScan.wallRay.collider != null)
         {
             TickReset();
 

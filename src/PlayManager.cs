@@ -93,8 +93,8 @@ public class PlayManager : MonoBehaviour
     {
         // Relies on the player sprite name ending in one digit that indexes playerOutLineSprites;
         // for example "swim_3" selects index 3.
-        var suffix = playerRender.sprite.name;
-        var idx = int.Parse(suffix.Substring(suffix.Length - 1));
+        var spriteName = playerRender.sprite.name;
+        var idx = int.Parse(spriteName.Substring(spriteName.Length - 1));
 
         // Cancels any fade still running so the new flash starts again at full opacity.
         outLineTask?.Cancel();

@@ -312,19 +312,19 @@ public class Seal : Enemy
         var playerRay = Physics2D.BoxCast(center, size, 0, dir, distance, LayerMaskFor(LAYER_PLAYER));
         // This long wall cast is used for line of sight only. A wall hides the player only when
         // it is nearer than the player.
-        var wallRay = Physics2D.BoxCast(center, size, 0, dir, distance, LayerMaskFor(LAYER_WALL));
+        var sightWallRay = Physics2D.BoxCast(center, size, 0, dir, distance, LayerMaskFor(LAYER_WALL));
         var fishRay = Physics2D.BoxCast(center, size, 0, dir, distance, LayerMaskFor(LAYER_FISH));
         distance = 0.2f;
         // The short probe is what the caller uses for turning at walls, as in FurSeal.
-        var wallRay2 = Physics2D.BoxCast(center, size, 0, dir, distance, LayerMaskFor(LAYER_WALL));
+        var wallRay = Physics2D.BoxCast(center, size, 0, dir, distance, LayerMaskFor(LAYER_WALL));
 
-        if (wallRay.collider != null && wallRay.distance < playerRay.distance)
+        if (sightWallRay.collider != null && sightWallRay.distance < playerRay.distance)
         {
             // A default RaycastHit2D has a null collider, so the player counts as not seen.
             playerRay = new RaycastHit2D();
         }
 
-        return (playerRay, wallRay2, fishRay, dir);
+        return (playerRay, wallRay, fishRay, dir);
     }
 
     public override void Sound(Vector2 pos, bool shout)
