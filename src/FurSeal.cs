@@ -52,7 +52,7 @@ public class FurSeal : Enemy
             }
 
             var move = (this.gameObject.transform.position.x > collision.transform.position.x) ? -1 : 1;
-            Move((int)move);
+            Move(move);
         }
     }
 

@@ -47,7 +47,7 @@ public class GameEndUIController : MonoBehaviour
         GameEvent.SendGameStart(false);
 
         // Play time is shown with two decimals, e.g. 83.456 becomes "83.46".
-        playTimeTxt.text = $"Play Time: {Singleton<GameManager>.Instance.PlayTime:F2}";
+        playTimeTxt.text = $"Play Time: {GameManager.Instance.PlayTime:F2}";
         fishCountTxt.text = $"X {fishUIController.FishCount}";
     }
 }

@@ -24,12 +24,9 @@ public class InteractionObject : Object
     /// </summary>
     protected RaycastHit2D CheckPlatform()
     {
-        Vector3 boundSize = col.bounds.size;
         Vector2 direction = Vector2.down;
-        boundSize.y /= 5.0f;
         int layerMask = LayerMaskFor(LAYER_GROUND);
-        RaycastHit2D hit2D = Physics2D.Raycast(col.bounds.center, direction, rayDistance, layerMask);
 
-        return hit2D;
+        return Physics2D.Raycast(col.bounds.center, direction, rayDistance, layerMask);
     }
 }

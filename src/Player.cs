@@ -521,7 +521,7 @@ public class Player : Mover
         anim.enabled = false;
         // Disabling this component stops Update, FixedUpdate and input, so no further actions
         // happen after death.
-        GetComponent<Player>().enabled = false;
+        enabled = false;
 
         rigid.linearVelocity = new Vector2(0f, rigid.linearVelocityY);
         render.sprite = playerData.dieSprite;

@@ -61,7 +61,7 @@ public class Seal : Enemy
             }
 
             var move = (this.gameObject.transform.position.x > collision.transform.position.x) ? -1 : 1;
-            Move((int)move);
+            Move(move);
         }
     }
 

@@ -31,7 +31,7 @@ public class Singleton<T> : MonoBehaviour where T : Singleton<T>
         {
             if(instance == null)
             {
-                instance = (FindFirstObjectByType<T>());
+                instance = FindFirstObjectByType<T>();
 
                 if(instance == null)
                 {
