@@ -202,17 +202,17 @@ public class FurSeal : Enemy
         // Without it the seal would never settle and the door would never fire.
         if (this.transform.position.x < returnDoor.transform.position.x - 0.1f)
         {
-            Move(1);
+            Move((int)ESealDic.Right);
         }
         else if (this.transform.position.x > returnDoor.transform.position.x + 0.1f)
         {
-            Move(-1);
+            Move((int)ESealDic.Left);
         }
         else
         {
             // Clearing isReturn here means the door is activated only once per return.
             isReturn = false;
-            Move(0);
+            Move((int)ESealDic.Stop);
             returnDoor.GetComponent<Door>().CallActiveDoor(false);
         }
     }

@@ -227,16 +227,16 @@ public class Seal : Enemy
 
         if (this.transform.position.x < returnPosX - 0.1f)
         {
-            Move(1);
+            Move((int)ESealDic.Right);
         }
         else if (this.transform.position.x > returnPosX + 0.1f)
         {
-            Move(-1);
+            Move((int)ESealDic.Left);
         }
         else
         {
             isReturn = false;
-            Move(0);
+            Move((int)ESealDic.Stop);
             render.flipX = returnFlipX;
         }
     }
@@ -480,9 +480,9 @@ public class Seal : Enemy
 
             suspicionIcon.SetActive(false);
             alertIcon.SetActive(true);
-            Move(0);
+            Move((int)ESealDic.Stop);
 
-            // nowShout is set after Move(0), because Move is blocked once nowShout is true.
+            // nowShout is set after this stop, because Move is blocked once nowShout is true.
             nowShout = true;
 
             anim.SetBool("shout", true);

@@ -67,8 +67,8 @@ public class TutorialManager : MonoBehaviour
 
     private void CallQuestRestarted()
     {
-        // Restarting is allowed only on quest 7.
-        if(tutorialLevel != 7)
+        // Restarting is allowed only on the seal quest.
+        if(tutorialLevel != (int)ETutorialLevel.Seal)
             return;
 
         if (completing == true)
